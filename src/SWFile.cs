@@ -100,7 +100,7 @@ namespace DalleRex.DalriVik
         protected void SetPointTypeAndNumber(LoggingFunction a_objLoggingFunction, bool a_blnDerivedData)
         {
             // Count readings are marked Analogue, and every other readings type is marked Digital.
-            m_enPointType = a_objLoggingFunction.ReadingsType.ReadingsTypeEnum == ReadingsTypeEnum.Count ? PointType.Analogue : PointType.Digital;
+            m_enPointType = a_objLoggingFunction.ReadingsType.ReadingsTypeEnum == ReadingsTypeEnum.Count ? PointType.AI : PointType.DI;
 
             string s = a_objLoggingFunction.SplitName(a_blnDerivedData);
 
