@@ -44,18 +44,18 @@ namespace DalleRex.DalriVik
         public bool WriteFile(IPlugInFileFormat a_objIPlugInFileFormat, PWObject a_objPWObject, ExportInfo a_objExportInfo, DalleRex.CommonData.EventData a_objEventData, DalleRex.CommonData.EventEntry a_objEventEntry)
         {
             bool blnSuccessfull = true;
-            // The file name is resolved first, because that step also sets the device number,
-            // point number and point type used in the lines below.
-            string filename = GetFileName(a_objIPlugInFileFormat, a_objExportInfo, null, a_objEventData, a_objPWObject, SLA_EXT);
-
             StreamWriter objStreamWriter = null;
             try
             {
+                // The file name is resolved first, because that step also sets the device number,
+                // point number and point type used in the lines below.
+                string filename = GetFileName(a_objIPlugInFileFormat, a_objExportInfo, null, a_objEventData, a_objPWObject, SLA_EXT);
+
                 // The file is opened for append. Each event entry adds its own block of lines, and
                 // a file name repeated within the same second collects several blocks.
                 objStreamWriter = new StreamWriter(filename, true, TextEncoding);
 
-                PopulateObject(a_objExportInfo.StartTime);
+                PopulateObject(a_objEventEntry.EventTime);
 
                 m_strDescription = a_objEventEntry.Description;
 

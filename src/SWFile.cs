@@ -99,8 +99,8 @@ namespace DalleRex.DalriVik
         /// <param name="a_blnDerivedData">Bool to indicate if this is derived data.</param>
         protected void SetPointTypeAndNumber(LoggingFunction a_objLoggingFunction, bool a_blnDerivedData)
         {
-            // Count readings are marked Analogue, and every other readings type is marked Digital.
-            m_enPointType = a_objLoggingFunction.ReadingsType.ReadingsTypeEnum == ReadingsTypeEnum.Count ? PointType.AI : PointType.DI;
+            // Count readings are marked DI, and every other readings type is marked AI.
+            m_enPointType = a_objLoggingFunction.ReadingsType.ReadingsTypeEnum == ReadingsTypeEnum.Count ? PointType.DI : PointType.AI;
 
             string s = a_objLoggingFunction.SplitName(a_blnDerivedData);
 

@@ -296,9 +296,7 @@ namespace DalleRex.DalriVik
                     // A null PWObject makes GetFileName skip the site lookup, so the device number
                     // stays empty for this file.
                     fileSLA.WriteFile(this, null, exportInfo, evt, ent);
-                    // StartTime is moved to each entry's time after that entry is written, so the
-                    // alarm time written for an entry is the previous entry's time. The first
-                    // entry gets the range start.
+                    // StartTime is moved to each entry's time after that entry is written.
                     exportInfo.StartTime = ent.EventTime;
                 }
             }
