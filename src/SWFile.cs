@@ -180,7 +180,8 @@ namespace DalleRex.DalriVik
             {
                 PWObject objSite = DataBase.GetAssociatedSite(a_objPWObject);
 
-                if (objSite != null)
+                // Without a database the device number is left as it is, as in SetPointTypeAndNumber.
+                if (objSite != null && a_objExportInfo.Database != null)
                 {
                     Valmebex.SLI.SLILoggerConfig config = a_objExportInfo.Database.GetConfigData(objSite, typeof(Valmebex.SLI.SLILoggerConfig)) as Valmebex.SLI.SLILoggerConfig;
                     // An existing device number is kept. For example, the number set from

@@ -370,17 +370,18 @@ namespace DalleRex.DalriVik
                         if (evt != null)
                         {
                             var fileSLA = new SLAFile(((IPlugInFileFormat)this).TextEncoding);
+                            DateTime dtStartTime = objExportInfo.StartTime;
                             foreach (EventDataBlock ev in evt.EventDataBlocks)
                             {
                                 foreach (DalleRex.CommonData.EventEntry ent in ev.EventDataEntries)
                                 {
-                                    // Entries earlier than StartTime are skipped, and StartTime
-                                    // then advances. The ExportInfo is shared, so the advanced
-                                    // StartTime also filters every object exported after this one.
-                                    if (ent.EventTime >= objExportInfo.StartTime)
+                                    // Entries earlier than the start time are skipped, and the
+                                    // start time then advances. It is a local copy, so the shared
+                                    // ExportInfo's StartTime stays for the objects after this one.
+                                    if (ent.EventTime >= dtStartTime)
                                     {
                                         fileSLA.WriteFile(this, a_objPWObject, objExportInfo, evt, ent);
-                                        objExportInfo.StartTime = ent.EventTime;
+                                        dtStartTime = ent.EventTime;
                                     }
                                 }
                             }

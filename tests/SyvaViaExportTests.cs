@@ -44,7 +44,8 @@ namespace DalleRex.DalriVik.Tests
         public void ExportingASiteWritesItsReadingsAndAlarms()
         {
             // "General alarm", with no channel number, comes first and writes no file; the export
-            // goes on. "Pump starts D1a" holds Count readings: no file, not counted.
+            // goes on, and its later event leaves the loggers' start time alone. "Pump starts D1a"
+            // holds Count readings: no file, not counted.
             Assert.Equal(2, m_objFormat.ExportObject(Find("North"), m_objHost));
             Assert.Equal(new[] { "PR4711-AI0003", "PR4711-AI0006" }, Directory.GetFiles(Path.Combine(m_strOutputPath, "SLI")).Select(f => Path.GetFileName(f).Substring(0, 13)).OrderBy(f => f));
             Assert.Equal(new[]
@@ -96,6 +97,11 @@ namespace DalleRex.DalriVik.Tests
             m_objExport.OnGetSiteID += m_objHost.GetSiteID;
             m_objFormat.ExportObject(null, m_objDataBase.GetLoggedData(Find("Level A1")), null);
             Assert.Contains(Text("Device Number:4711"), Lines("SLI", "PR4711-AI0003-*"));
+
+            // An ExportInfo without a database, with an object that has a site, still writes.
+            var objLoggingFunction = m_objDataBase.GetLoggedData(Find("Rain A2"));
+            var objExportInfo = new ExportInfo { StartTime = objLoggingFunction.DataStart, FinishTime = objLoggingFunction.DataFinish };
+            Assert.True(new SLIFile(FileAction.FileActionTransfer, System.Text.Encoding.UTF8).WriteFile(m_objFormat, objLoggingFunction, objExportInfo, Find("Rain A2")));
         }
 
         [Fact]
