@@ -256,9 +256,9 @@ namespace DalleRex.DalriVik
                     objExportInfo.StartTime = objPWObject.SelectedDataStart;
                     objExportInfo.FinishTime = objPWObject.SelectedDataEnd;
                     objExportInfo.SuccessfulExportCount = 0;
-                    // The cast to object selects the private recursive overload instead of this
+                    // The ExportInfo argument selects the private recursive overload instead of this
                     // public one.
-                    ExportObject(objPWObject, (object)objExportInfo);
+                    ExportObject(objPWObject, objExportInfo);
                     // The count is read after the recursion has finished, because every SLI write
                     // increments the one shared ExportInfo.
                     iCount += objExportInfo.SuccessfulExportCount;
@@ -392,7 +392,7 @@ namespace DalleRex.DalriVik
                 // Export child objects
                 foreach (PWObject objChildObject in a_objPWObject.Children)
                 {
-                    ExportObject(objChildObject, (object)objExportInfo);
+                    ExportObject(objChildObject, objExportInfo);
                 }
             }
             else
